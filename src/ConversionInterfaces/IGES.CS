@@ -150,7 +150,7 @@ namespace Talnonex.ConversionInterfaces
 
         private static void AddSplitItem(string str, Talnonex.Utils.LogReport REPORT)
         {
-            if (!string.IsNullOrEmpty(str.Trim()) && str != Properties.Export.Enter)
+            if (!string.IsNullOrEmpty(str.Trim()) && str != ConversionInterfaces.Export.Enter)
             {
                 if (str.ToLower().Contains(Resource.ProcessingPiece.ToLower()))//Processing Piece [CUTTER_PROD].[S_75734_MARKER].[44in]""
                 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Talnonex.ConversionInterfaces.DataTypes;
 using Talnonex.RegistryKit;
-using Talnonex.Transfer;
 
 namespace Talnonex.ConversionInterfaces
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Talnonex.ConversionInterfaces.DataTypes;
 using Talnonex.RegistryKit;
-using Talnonex.Transfer;
 using Talnonex.Utils;
 
 namespace Talnonex.ConversionInterfaces
@@ -26,7 +25,7 @@ namespace Talnonex.ConversionInterfaces
 
             // The overwrite flag goes in as 1 or 0 from the registry setting at the time of the
             // call, not from a parameter.
-            PCW.ExportImport(StorageArea, string.Empty, Source, Filename, string.Empty, REPORT, (int)TransferOperationTypes.ImportRules, DCURegistryItems.DCUOverwriteData ? 1 : 0, 0, Output);
+            PCW.ExportImport(StorageArea, string.Empty, Source, Filename, string.Empty, REPORT, (int)ExportOperationTypes.ImportRules, DCURegistryItems.DCUOverwriteData ? 1 : 0, 0, Output);
         }
 
         /// <summary>
