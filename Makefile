@@ -12,7 +12,26 @@ build: stubs
 test: build
 	xvfb-run -a dotnet test tests --no-build -nologo
 
-stubs: $(TOOLS:%=$(STUBS)/%.exe)
+NATIVE := libkernel32.so Sample_Convert.dll Sample_Export.dll DotNETCallSupport.dll
+CFLAGS := -shared -fPIC -O2 -Wall -Wno-format-truncation
+
+stubs: $(TOOLS:%=$(STUBS)/%.exe) $(NATIVE:%=$(STUBS)/%)
+
+$(STUBS)/libkernel32.so: stubs/native/kernel32.c
+	mkdir -p $(STUBS)
+	gcc $(CFLAGS) -o $@ $^ -ldl
+
+$(STUBS)/Sample_Convert.dll: stubs/native/sample_converter.c stubs/native/netlog.c stubs/native/netlog.h
+	mkdir -p $(STUBS)
+	gcc $(CFLAGS) -DSAMPLE_IMPORT -o $@ $(filter %.c,$^)
+
+$(STUBS)/Sample_Export.dll: stubs/native/sample_converter.c stubs/native/netlog.c stubs/native/netlog.h
+	mkdir -p $(STUBS)
+	gcc $(CFLAGS) -DSAMPLE_EXPORT -o $@ $(filter %.c,$^)
+
+$(STUBS)/DotNETCallSupport.dll: stubs/native/dotnet_call_support.c stubs/native/netlog.c stubs/native/netlog.h
+	mkdir -p $(STUBS)
+	gcc $(CFLAGS) -o $@ $(filter %.c,$^)
 
 $(STUBS)/aamacvt.exe: stubs/tools/Aamacvt.cs stubs/tools/HostTool.cs
 $(STUBS)/IgesOut.exe: stubs/tools/IgesOut.cs stubs/tools/HostTool.cs
