@@ -63,7 +63,7 @@ namespace Talnonex.Tests
                 Assert.Equal(new[] { "The file SHIRT.DXF already exists in " + host.Output + "." }, Errors(host.Report));
                 Assert.Equal("old", File.ReadAllText(target));
 
-                Registry.SetValue(StorageAreaFixture.DcuKey, "Overwrite Data", "1");
+                Registry.SetValue(StorageAreaFixture.DcuKey, "Overwrite Data", 1);
                 LogReport again = new LogReport();
                 Exporter.ExportPCW((int)ExportOperationTypes.ExportASTMStyle, host.Area, "SHIRT", host.Output, "SHIRT.DXF", "", again, host.Files);
                 Assert.Contains(again.Items, i => i.ItemType == LogItem.Type.Warning && i.Message == "The file SHIRT.DXF in " + host.Output + " was overwritten.");

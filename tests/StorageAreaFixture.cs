@@ -31,7 +31,7 @@ namespace Talnonex.Tests
             File.WriteAllText(Path.Combine(Area, "GRADES"), "grade rules");
             File.WriteAllLines(Path.Combine(Area, "MK1"), new[] { "FRONT", "BACK" });
             Registry.SetValue(DcuKey, "Program Folder", AppDomain.CurrentDomain.BaseDirectory);
-            Registry.SetValue(DcuKey, "Overwrite Data", overwrite ? "1" : "0");
+            Registry.SetValue(DcuKey, "Overwrite Data", overwrite ? 1 : 0);
         }
 
         public string Area
