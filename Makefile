@@ -4,13 +4,18 @@ export MONO_IOMAP := all
 STUBS := build/stubs
 TOOLS := aamacvt IgesOut amxpplot amxmplot Hpgl2dxf
 
-.PHONY: build stubs test
+.PHONY: build stubs test run
 
 build: stubs
 	dotnet build tests -nologo -v q
+	dotnet build example -nologo -v q
 
 test: build
 	xvfb-run -a dotnet test tests --no-build -nologo
+
+# The example finds the native converters by bare name, so it starts in its own folder.
+run: build
+	cd example/bin/Debug/net48 && mono Example.exe $(ARGS)
 
 NATIVE := libkernel32.so Sample_Convert.dll Sample_Export.dll DotNETCallSupport.dll
 CFLAGS := -shared -fPIC -O2 -Wall -Wno-format-truncation

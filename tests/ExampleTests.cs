@@ -1,0 +1,33 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Talnonex.Tests
+{
+    public class ExampleTests
+    {
+        [Fact]
+        public void ExampleListsTheSampleConverterTypesFromItsFolder()
+        {
+            string folder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "example", "bin", "Debug", "net48"));
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(folder, "Example.exe"))
+            {
+                WorkingDirectory = folder,
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+
+            string output;
+            using (Process example = Process.Start(start))
+            {
+                output = example.StandardOutput.ReadToEnd();
+                example.WaitForExit();
+            }
+
+            int exports = output.IndexOf("Export types:");
+            Assert.InRange(output.IndexOf("Sample pattern|*.spt"), 0, exports);
+            Assert.True(output.IndexOf("Sample marker|*.smk", exports) > exports);
+        }
+    }
+}
