@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows loader functions of kernel32.dll that the library calls: LoadLibrary,
- * GetProcAddress and FreeLibrary, over dlopen, dlsym and dlclose. A bare name is also tried in the
- * current folder, as Windows does.
+ * GetProcAddress and FreeLibrary, over dlopen, dlsym and dlclose. As on Windows, a name without an
+ * extension gets ".dll", and a bare name is also tried in the current folder.
  */
 #include <dlfcn.h>
 #include <stdio.h>
@@ -9,11 +9,14 @@
 
 void *LoadLibrary(const char *fileName)
 {
-    void *module = dlopen(fileName, RTLD_NOW);
-    if (module == NULL && strchr(fileName, '/') == NULL)
+    char name[4096];
+    const char *base = strrchr(fileName, '/');
+    snprintf(name, sizeof name, strchr(base == NULL ? fileName : base, '.') == NULL ? "%s.dll" : "%s", fileName);
+    void *module = dlopen(name, RTLD_NOW);
+    if (module == NULL && base == NULL)
     {
         char path[4096];
-        snprintf(path, sizeof path, "./%s", fileName);
+        snprintf(path, sizeof path, "./%s", name);
         module = dlopen(path, RTLD_NOW);
     }
     return module;
