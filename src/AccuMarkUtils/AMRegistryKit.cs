@@ -73,7 +73,7 @@ namespace Talnonex.AccuMarkUtils
                         if (key.GetValue(name) != null)
                             continue;
                         if (data.StartsWith("\""))
-                            key.SetValue(name, data.Trim('"').Replace("\\\"", "\"").Replace(@"\\", @"\"), RegistryValueKind.String);
+                            key.SetValue(name, data.Substring(1, data.Length - 2).Replace("\\\"", "\"").Replace(@"\\", @"\"), RegistryValueKind.String);
                         else if (data.StartsWith("dword:"))
                             key.SetValue(name, int.Parse(data.Substring(6), NumberStyles.HexNumber), RegistryValueKind.DWord);
                     }
