@@ -13,9 +13,9 @@ build: stubs
 test: build
 	xvfb-run -a dotnet test tests --no-build -nologo
 
-# The example finds the native converters by bare name, so it starts in its own folder.
+# Starts the example from here; it finds the native converters in its own folder.
 run: build
-	cd example/bin/Debug/net48 && mono Example.exe $(ARGS)
+	mono example/bin/Debug/net48/Example.exe $(ARGS)
 
 NATIVE := libkernel32.so Sample_Convert.dll Sample_Export.dll DotNETCallSupport.dll
 CFLAGS := -shared -fPIC -O2 -Wall -Wno-format-truncation

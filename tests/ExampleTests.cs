@@ -8,15 +8,17 @@ namespace Talnonex.Tests
     public class ExampleTests
     {
         [Fact]
-        public void ExampleListsTheSampleConverterTypesFromItsFolder()
+        public void ExampleListsTheSampleConverterTypesFromAnotherFolder()
         {
             string folder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "example", "bin", "Debug", "net48"));
             ProcessStartInfo start = new ProcessStartInfo(Path.Combine(folder, "Example.exe"))
             {
-                WorkingDirectory = folder,
+                WorkingDirectory = Path.GetTempPath(),
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             };
+            // Without a display a message box (such as an invalid DLL's) ends the example instead of waiting.
+            start.EnvironmentVariables.Remove("DISPLAY");
 
             string output;
             using (Process example = Process.Start(start))
