@@ -33,6 +33,13 @@ namespace Talnonex.Tests
             result.Rows.Add(result.NewRow());
             Assert.Equal("2", result.Rows[0]["errors"]);
             Assert.Equal(8, result.Rows[1]["ID"]);
+
+            foreach (DataTable files in new[] { DataTypes.CreateImportFileTable(), DataTypes.CreateExportFileTable() })
+            {
+                files.Rows.Add(files.NewRow());
+                files.Rows.Add(files.NewRow());
+                Assert.NotEqual(files.Rows[0]["GUID"], files.Rows[1]["GUID"]);
+            }
         }
 
         [Fact]

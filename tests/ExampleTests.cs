@@ -20,11 +20,22 @@ namespace Talnonex.Tests
             // Without a display a message box (such as an invalid DLL's) ends the example instead of waiting.
             start.EnvironmentVariables.Remove("DISPLAY");
 
+            // An exporter DLL that does not load is skipped; the others are still listed.
+            string broken = Path.Combine(folder, "Broken_Export.dll");
+            File.WriteAllText(broken, "not a library");
+
             string output;
-            using (Process example = Process.Start(start))
+            try
             {
-                output = example.StandardOutput.ReadToEnd();
-                example.WaitForExit();
+                using (Process example = Process.Start(start))
+                {
+                    output = example.StandardOutput.ReadToEnd();
+                    example.WaitForExit();
+                }
+            }
+            finally
+            {
+                File.Delete(broken);
             }
 
             int exports = output.IndexOf("Export types:");

@@ -153,6 +153,12 @@ namespace Talnonex.Tests
                 Assert.Equal(piece.ID, report.Items.Single(i => i.ItemType == LogItem.Type.Error).ParentID);
                 Assert.Contains(report.Items, i => i.ItemType == LogItem.Type.Warning && i.Message == "no grade rule");
                 Assert.Equal(1, report.Items[0].Errors);
+
+                LogReport models = new LogReport();
+                PCW.CreateReportResultTableFromString("Destination File Name\t[Y.DXF]\r\nProcessing Model\t[M1]\r\nProcessing Model\t[M2]\r\n",
+                                                      models, (int)ExportOperationTypes.ExportASTMStyle, ref files, false);
+                Assert.Equal(new[] { models.Items[0].ID, models.Items[0].ID },
+                             models.Items.Where(i => i.ItemType == LogItem.Type.GarmentPattern).Select(i => i.ParentID));
             }
         }
 

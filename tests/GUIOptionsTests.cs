@@ -1,5 +1,9 @@
 using System;
+using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Talnonex.AccuMarkUtils;
@@ -16,6 +20,7 @@ namespace Talnonex.Tests
     {
         private const string BranchesKey = @"Software\Talnonex\Conversion\Test\Branches";
         private const string PrepKey = @"Software\Talnonex\Conversion\Test\Prep";
+        private const string MirrorKey = BranchesKey + @"\Mirror";
         private static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
 
         /// <summary>
@@ -88,12 +93,18 @@ namespace Talnonex.Tests
             TextBox count = new TextBox { Name = "Count" };
             TextBox scale = new TextBox { Name = "Scale" };
             TextBox copies = new TextBox { Name = "Copies" };
-            OptionsTab tab = OptionsTab.Open(TestConfig, PluginType.Output, "Branches", count, scale, copies);
+            TextBox label = new TextBox { Name = "Label", Text = "stale" };
+            TextBox margin = new TextBox { Name = "Margin" };
+            TextBox note = new TextBox { Name = "Note" };
+            OptionsTab tab = OptionsTab.Open(TestConfig, PluginType.Output, "Branches", count, scale, copies, label, margin, note);
             bool transformed = false;
             tab.TransformValues += () => transformed = true;
 
+            tab.ConvertType = ConvertDirection.ExportFromAccuMark;
             tab.ReadValues();
+            tab.ConvertType = ConvertDirection.ImportFile;
             Assert.Equal(new[] { "3", 2.5.ToString(), "1" }, new[] { count.Text, scale.Text, copies.Text });
+            Assert.Equal(new[] { "", "4", "fresh" }, new[] { label.Text, margin.Text, note.Text });
 
             count.Text = "7";
             scale.Text = "0.75";
@@ -105,6 +116,29 @@ namespace Talnonex.Tests
             Assert.Equal("0.75", Key(BranchesKey).GetValue("Scale"));
             Assert.Null(Key(BranchesKey).GetValue("Copies"));
             Assert.Contains("<SaveValues>", File.ReadAllText(GUIOptions.LogFilePath));
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            scale.Text = "2,5";
+            tab.SaveValues();
+            tab.SaveValues();
+            Thread.CurrentThread.CurrentCulture = culture;
+            Assert.Equal("2.5", Key(BranchesKey).GetValue("Scale"));
+        }
+
+        [Fact]
+        public void CheckBoxTakesADigitDefaultAndKeepsTheKindOfItsValue()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(BranchesKey, false);
+            CheckBox mirror = new CheckBox { Name = "Mirror" };
+            OptionsTab tab = OptionsTab.Open(TestConfig, PluginType.Output, "Branches", mirror);
+
+            tab.ReadValues();
+            Assert.True(mirror.Checked);
+
+            Registry.SetValue(@"HKEY_CURRENT_USER\" + MirrorKey, "Mirror", new byte[4], RegistryValueKind.Binary);
+            tab.SaveValues();
+            Assert.Equal(new byte[] { 1, 0, 0, 0 }, Key(MirrorKey).GetValue("Mirror"));
         }
 
         [Fact]
@@ -117,7 +151,15 @@ namespace Talnonex.Tests
             units.Controls.AddRange(new Control[] { metric, imperial });
             ComboBox notation = new ComboBox { Name = "Notation" };
             notation.Items.AddRange(new object[] { "Millimetres", "Inches" });
-            OptionsTab tab = OptionsTab.Open(TestConfig, PluginType.Output, "Branches", units, notation);
+            ComboBox sizes = new ComboBox { Name = "Sizes" };
+            sizes.Items.AddRange(new object[] { "Small", "Medium" });
+            DataTable fabrics = new DataTable();
+            fabrics.Columns.Add("Name");
+            fabrics.Columns.Add("Code");
+            fabrics.Rows.Add("Cotton", "C1");
+            fabrics.Rows.Add("Denim", "D2");
+            ComboBox fabric = new ComboBox { Name = "Fabric", DisplayMember = "Name", DataSource = fabrics };
+            OptionsTab tab = OptionsTab.Open(TestConfig, PluginType.Output, "Branches", units, notation, sizes, fabric);
 
             tab.ReadValues();
             Assert.True(imperial.Checked);
@@ -132,6 +174,15 @@ namespace Talnonex.Tests
             notation.SelectedItem = null;
             tab.ReadValues();
             Assert.Equal("Inches", notation.SelectedItem);
+            Assert.Equal(new[] { "Small", "Medium" }, sizes.Items.Cast<object>().Select(sizes.GetItemText));
+            Assert.Equal("M", sizes.SelectedValue);
+
+            fabric.SelectedIndex = 1;
+            tab.SaveValues();
+            Assert.Equal("D2", Key(BranchesKey).GetValue("Fabric"));
+            fabric.SelectedIndex = 0;
+            tab.ReadValues();
+            Assert.Equal(1, fabric.SelectedIndex);
         }
 
         [Fact]

@@ -73,6 +73,9 @@ namespace Talnonex.ConversionInterfaces
         {
             IntPtr fncExportTypeP = System.IntPtr.Zero;
             hlib = lib;
+            // Each wrapper holds its own reference on the handle that the wrappers of one DLL share.
+            bool referenced = false;
+            hlib.DangerousAddRef(ref referenced);
             converterIndex = convIndex;
             UnderLyingDllField = dllName;
 
@@ -106,12 +109,12 @@ namespace Talnonex.ConversionInterfaces
         }
 
         /// <summary>
-        /// Every wrapper built from one DLL holds the same handle, so each finaliser closes that
-        /// shared handle.
+        /// Every wrapper built from one DLL holds the same handle, so each finaliser releases only
+        /// its own reference; the handle frees the library when it and the last wrapper are gone.
         /// </summary>
         ~ExportPluginWrapper()
         {
-            hlib.Close();
+            hlib.DangerousRelease();
         }
 
         #endregion //constructor
@@ -129,7 +132,7 @@ namespace Talnonex.ConversionInterfaces
         {
             StringBuilder gets = new StringBuilder(200);
 
-            fncGetDataTypeString.Invoke(index, gets.MaxCapacity, gets);
+            fncGetDataTypeString.Invoke(index, gets.Capacity, gets);
             return gets.ToString();
         }
 
@@ -137,9 +140,7 @@ namespace Talnonex.ConversionInterfaces
         {
             StringBuilder gets = new StringBuilder(200);
 
-            // The pattern length is fixed at 100 while the buffer holds 200, so patterns are cut
-            // at 100 characters.
-            fncGetDataTypePattern.Invoke(index, 100, gets);
+            fncGetDataTypePattern.Invoke(index, gets.Capacity, gets);
             return gets.ToString();
         }
 
@@ -157,13 +158,12 @@ namespace Talnonex.ConversionInterfaces
                             " not support requested operation");
             }
 
-            // The CoTaskMem block holding the file list is not freed here, so each call keeps that
-            // allocation.
             IntPtr fileListP = Marshal.AllocCoTaskMem(Marshal.SizeOf(fileList));
 
             Marshal.StructureToPtr(fileList, fileListP, false);
 
             IntPtr logReportIP = fncExportDataOfType.Invoke(fileListP, converterIndex);
+            Marshal.FreeCoTaskMem(fileListP);
 
             // The returned log report memory belongs to the native DLL and is only read here.
             DataTypes._NET_LogReport ret = (DataTypes._NET_LogReport)Marshal.PtrToStructure(logReportIP, typeof(DataTypes._NET_LogReport));
@@ -228,10 +228,12 @@ namespace Talnonex.ConversionInterfaces
                 
                 handle = LoadLibrary(fInfo.Name);
 
-                // One DLL that fails to load aborts discovery for all remaining DLLs.
+                // A DLL that fails to load is reported on the console and skipped, as a wrapper
+                // assembly that fails is in getAvailableNetWrappers.
                 if (handle.IsInvalid)
                 {
-                    throw new InvalidOperationException(string.Format(Resource.InvalidDllLoading, keysString));
+                    Console.WriteLine(string.Format(Resource.InvalidDllLoading, keysString));
+                    continue;
                 }
 
                 numTypesdlg = Marshal.GetDelegateForFunctionPointer(GetProcAddress(handle, "GetNumDataTypes"), 

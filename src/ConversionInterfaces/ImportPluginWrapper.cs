@@ -96,6 +96,9 @@ namespace Talnonex.ConversionInterfaces
         private void init(string dllName, LibraryHandle lib, int convIndex)
         {
             hlib = lib;
+            // Each wrapper holds its own reference on the handle that the wrappers of one DLL share.
+            bool referenced = false;
+            hlib.DangerousAddRef(ref referenced);
             converterIndex = convIndex;
             UnderLyingDllField = dllName;
 
@@ -184,12 +187,12 @@ namespace Talnonex.ConversionInterfaces
         }
 
         /// <summary>
-        /// Closing the shared SafeHandle frees the library for all wrappers built on it, so the
-        /// first finalizer to run affects the others.
+        /// Releases only this wrapper's reference on the shared SafeHandle; the handle frees the
+        /// library when it and the last wrapper built on it are gone.
         /// </summary>
         ~ImportPluginWrapper()
         {
-            hlib.Close();
+            hlib.DangerousRelease();
         }
 
         public override string UnderlyingDll
@@ -225,9 +228,7 @@ namespace Talnonex.ConversionInterfaces
         {
             StringBuilder str = new StringBuilder(200);
 
-            // Only 100 of the 200 allocated characters are offered to the native side, so patterns
-            // longer than that are cut by the DLL.
-            fncGetDataTypePattern(index, 100, str);
+            fncGetDataTypePattern(index, str.Capacity, str);
 
             return str.ToString();
         }
@@ -261,12 +262,13 @@ namespace Talnonex.ConversionInterfaces
             }
 
             // The file list is copied into unmanaged memory because the native entry point takes a
-            // raw pointer. The memory is not freed here.
+            // raw pointer; that memory is freed once the call returns.
             IntPtr p = Marshal.AllocCoTaskMem(Marshal.SizeOf(fileList));
 
             Marshal.StructureToPtr(fileList, p, false);
 
             IntPtr s = fncImportDataOfType(p, converterIndex, dcuCallback);
+            Marshal.FreeCoTaskMem(p);
 
             // The native side returns a pointer to its own log structure, and it is copied into a
             // managed value here. A zero pointer would make this call fail.

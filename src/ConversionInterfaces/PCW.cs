@@ -266,12 +266,13 @@ namespace Talnonex.ConversionInterfaces
             // the default rule table and not the destination file.
             if(oldFileOverwritten && exportType != ExportOperationTypes.ImportRules)
                 REPORT.Warning(string.Format(Properties.Resource.FileOverwritten, Filename, Destination.Replace(@"\\", @"\")));
-            // An empty tool output is reported as a failure of the whole job. The file item is
-            // closed here, so the early return leaves the report balanced.
+            // An empty tool output is reported as a failure of the whole job. The file item, when
+            // one was opened, is closed here, so the early return leaves the report balanced.
             if (output == string.Empty)
             {
                 REPORT.Error(Properties.Resource.PCWError);
-                REPORT.CloseItem();
+                if (!String.IsNullOrEmpty(Filename))
+                    REPORT.CloseItem();
                 return;
             }
             if (exportType == ExportOperationTypes.ImportRules || exportType == ExportOperationTypes.ImportStyle)
@@ -412,9 +413,14 @@ namespace Talnonex.ConversionInterfaces
                             piece_opened = false;
                         }
                         
-                        // A model or piece line closes an open rule table but leaves an open model
-                        // alone. A new model therefore nests inside the previous model until a
-                        // rule table line or the end of output closes it.
+                        // A model line closes an open model, so models follow each other under
+                        // the file item; a model or piece line also closes an open rule table.
+                        if (model_opened)
+                        {
+                            REPORT.CloseItem();
+                            model_opened = false;
+                        }
+
                         if (ruleTable_opened)
                         {
                             REPORT.CloseItem();
@@ -509,9 +515,9 @@ namespace Talnonex.ConversionInterfaces
                     }               
                 }
             }
-            // This balances the OpenItem for the file. When Filename is empty, no file item was
-            // opened, so this closes an outer item.
-            REPORT.CloseItem();
+            // This balances the OpenItem for the file; when Filename is empty, none was opened.
+            if (!String.IsNullOrEmpty(Filename))
+                REPORT.CloseItem();
         }
         
         private static void CreateErrorReportResultTable(string Filename, string destination, LogReport REPORT, ExportOperationTypes convertType)

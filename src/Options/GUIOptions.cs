@@ -162,12 +162,14 @@ namespace Talnonex.Options
                         if (!File.Exists(filePath))
                             throw new AccuMarkException(Resource.GUIOptionsConfigPathWrong);
 
-                        TextReader textReader = new StreamReader(filePath);
-                        System.Xml.Serialization.XmlSerializer deserializer = new System.Xml.Serialization.XmlSerializer(typeof(OptionsConfig));
-                        // If the file does not deserialize to an OptionsConfig, the "as" cast
-                        // yields null and callers see no configuration.
-                        m_config = deserializer.Deserialize(textReader) as OptionsConfig;
-                        textReader.Close();
+                        using (TextReader textReader = new StreamReader(filePath))
+                        {
+                            System.Xml.Serialization.XmlSerializer deserializer = new System.Xml.Serialization.XmlSerializer(typeof(OptionsConfig));
+                            // If the file does not deserialize to an OptionsConfig, the "as" cast
+                            // yields null and callers see no configuration.
+                            m_config = deserializer.Deserialize(textReader) as OptionsConfig;
+                            textReader.Close();
+                        }
                     }
                     catch (AccuMarkException ex)
                     {
@@ -430,15 +432,16 @@ namespace Talnonex.Options
                                         else
                                         {
                                             // The text is parsed in the current culture and
-                                            // written back in en-US form, both in the box and in
-                                            // the registry. For example, under a German locale
-                                            // "2,5" becomes "2.5".
+                                            // written to the registry in en-US form; the box keeps
+                                            // its own. For example, under a German locale "2,5" is
+                                            // stored as "2.5".
+                                            string text = ctls[0].Text;
                                             if (key.valueType == "double")
-                                                ctls[0].Text = Convert.ToString(Convert.ToDouble(ctls[0].Text), enCIintl);
+                                                text = Convert.ToString(Convert.ToDouble(ctls[0].Text), enCIintl);
 
-                                            rk.SetValue(key.name, ctls[0].Text);
+                                            rk.SetValue(key.name, text);
                                             if (rkP != null)
-                                                rkP.SetValue(key.nameParallel, ctls[0].Text);
+                                                rkP.SetValue(key.nameParallel, text);
                                         }
                                     }
                                     break;
@@ -453,10 +456,9 @@ namespace Talnonex.Options
                                         if (!String.IsNullOrEmpty(key.regPathParallel) && !String.IsNullOrEmpty(key.nameParallel))
                                             rkP = RegistryWorker.CreateNotExistingKey(key.regPathParallel, key.nameParallel);
 
-                                        // The value kind is read from m_rk, not from rk. The value
-                                        // must already exist there, or GetValueKind throws and the
-                                        // checkbox is not saved.
-                                        if ((m_rk.GetValueKind(key.name) == RegistryValueKind.Binary) || (!String.IsNullOrEmpty(key.regTypeParallel) && (key.regTypeParallel == "binary")))
+                                        // The value kind is read from rk, the key written below; a
+                                        // value that is not there yet is written as a DWORD.
+                                        if ((rk.GetValue(key.name) != null && rk.GetValueKind(key.name) == RegistryValueKind.Binary) || (!String.IsNullOrEmpty(key.regTypeParallel) && (key.regTypeParallel == "binary")))
                                         {
                                             // Binary checkboxes use a 4-byte value whose first
                                             // byte is 0 or 1 and whose other bytes are 0.
@@ -931,7 +933,7 @@ namespace Talnonex.Options
 
                         // For a binary checkbox, only byte 0 is logged, as 0 or 1, so the log
                         // shows the flag rather than the raw bytes.
-                        if ((ctls[0].GetType().ToString() == "System.Windows.Forms.CheckBox") && (m_rk.GetValueKind(key.name) == RegistryValueKind.Binary)) //special handling for checkboxes saved as binary data
+                        if ((ctls[0].GetType().ToString() == "System.Windows.Forms.CheckBox") && (m_rk.GetValue(key.name) != null) && (m_rk.GetValueKind(key.name) == RegistryValueKind.Binary)) //special handling for checkboxes saved as binary data
                         {
                             object objval = m_rk.GetValue(key.name);
                             byte[] arrVal = (byte[])objval;
@@ -969,10 +971,9 @@ namespace Talnonex.Options
             {
                 if (ctls.Length > 0)
                 {
-                    // With resetValue, the stored value is removed first. If the value does not
-                    // exist, DeleteValue throws and the default is not shown.
+                    // With resetValue, the stored value is removed first, if there is one.
                     if (optionKey.resetValue)
-                        m_rk.DeleteValue(optionKey.name);
+                        m_rk.DeleteValue(optionKey.name, false);
 
                     DataRow row;
 
@@ -1301,10 +1302,10 @@ namespace Talnonex.Options
             {
                 if (ctls.Length > 0)
                 {
-                    // With resetValue, the stored value is removed, so the default below is always
-                    // shown. A missing value makes DeleteValue throw and aborts this control.
+                    // With resetValue, the stored value is removed, if there is one, so the default
+                    // below is always shown.
                     if (optionKey.resetValue)
-                        m_rk.DeleteValue(optionKey.name);
+                        m_rk.DeleteValue(optionKey.name, false);
 
                     byte[] arr;
                     DataRow row;
@@ -1359,9 +1360,10 @@ namespace Talnonex.Options
                                         rk = rkCurrentUser.CreateSubKey(optionKey.regPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
                                 }
 
-                                // A missing value shows the configured default, using the same
-                                // formatting rules as RestoreDefaultControlValue.
-                                if (OtherUtils.IsNull(rk.GetValue(optionKey.name)))
+                                // A missing value, or a direction key not made yet, shows the
+                                // configured default, using the same formatting rules as
+                                // RestoreDefaultControlValue.
+                                if (rk == null || OtherUtils.IsNull(rk.GetValue(optionKey.name)))
                                 {
                                     if (optionKey.formatString != null)
                                         ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(optionKey.value, enCIintl));
@@ -1370,7 +1372,7 @@ namespace Talnonex.Options
                                         if (optionKey.valueType == "double")
                                             ctls[0].Text = Convert.ToDouble(optionKey.value, enCIintl).ToString();
                                         else
-                                            ctls[0].Text = optionKey.value.ToString();
+                                            ctls[0].Text = optionKey.value ?? string.Empty;
                                     }
                                 }
                                 else
@@ -1526,8 +1528,10 @@ namespace Talnonex.Options
                                         rk = rkCurrentUser.CreateSubKey(optionKey.regPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
                                 }
 
+                                // A default whose first character is a digit is read as a number,
+                                // as RestoreDefaultControlValue reads it.
                                 if (OtherUtils.IsNull(rk.GetValue(optionKey.name)))
-                                    ((CheckBox)ctls[0]).Checked = Convert.ToBoolean(optionKey.value);
+                                    ((CheckBox)ctls[0]).Checked = (!OtherUtils.IsNull(optionKey.value) && char.IsDigit(optionKey.value, 0)) ? Convert.ToInt32(optionKey.value) != 0 : Convert.ToBoolean(optionKey.value);
                                 else
                                 {
                                     if (rk.GetValueKind(optionKey.name) == RegistryValueKind.Binary)
@@ -1697,7 +1701,9 @@ namespace Talnonex.Options
 
                                         if ((((ComboBox)ctls[0]) != null) && (((ComboBox)ctls[0]).Items.Count > i) && (((ComboBox)ctls[0]).Items[i] != null) && (Convert.ToString(((ComboBox)ctls[0]).Items[i]) != string.Empty))
                                         {
-                                            row["Display"] = ((ComboBox)ctls[0]).Items[i];
+                                            // The shown text, also when the combo is already bound
+                                            // to the table built here.
+                                            row["Display"] = ((ComboBox)ctls[0]).GetItemText(((ComboBox)ctls[0]).Items[i]);
                                         }
                                         else if ((item.text != null) && (item.text != string.Empty))
                                         {
@@ -1740,6 +1746,15 @@ namespace Talnonex.Options
                                     {
                                         if (optionKey.value != null)
                                             ((ComboBox)ctls[0]).SelectedIndex = ((ComboBox)ctls[0]).FindString(optionKey.value);
+                                    }
+                                    else if (optionKey.controlType == DataBoundCombo)
+                                    {
+                                        // SaveValues stores the valueMember column of the selected
+                                        // row, so the row is found by that column.
+                                        ((ComboBox)ctls[0]).SelectedIndex = -1;
+                                        foreach (System.Data.DataRowView item in ((ComboBox)ctls[0]).Items)
+                                            if (Convert.ToString(item.Row[optionKey.valueMember]) == Convert.ToString(m_rk.GetValue(optionKey.name)))
+                                                ((ComboBox)ctls[0]).SelectedItem = item;
                                     }
                                     else
                                         ((ComboBox)ctls[0]).SelectedIndex = ((ComboBox)ctls[0]).FindString(Convert.ToString(m_rk.GetValue(optionKey.name)));

@@ -59,11 +59,10 @@ namespace Talnonex.ConversionInterfaces.DataTypes
             tab.Columns.Add("ProcessFlag", Type.GetType("System.Boolean"));
             DataColumn GuidColumn = new DataColumn("GUID");
             GuidColumn.DataType = typeof(System.Guid);
-            // The default is computed once when the column is built, so every row added without
-            // its own GUID gets the same value and the second such row breaks the primary key.
-            // Callers must set GUID per row.
             GuidColumn.DefaultValue = System.Guid.NewGuid();
             tab.Columns.Add(GuidColumn);
+            // Each new row gets its own GUID, so rows added without one keep the key unique.
+            tab.TableNewRow += (sender, e) => e.Row["GUID"] = System.Guid.NewGuid();
 
             tab.Columns["fileWithoutExtension"].DefaultValue = string.Empty;
             tab.Columns["Discontinued"].DefaultValue = false;
@@ -212,6 +211,7 @@ namespace Talnonex.ConversionInterfaces.DataTypes
             GuidColumn.DataType = typeof(System.Guid);
             GuidColumn.DefaultValue = System.Guid.NewGuid();
             tab.Columns.Add(GuidColumn);
+            tab.TableNewRow += (sender, e) => e.Row["GUID"] = System.Guid.NewGuid();
 
             tab.Columns["Discontinued"].DefaultValue = false;
             tab.Columns["Progress"].DefaultValue = 0;
