@@ -1751,9 +1751,10 @@ namespace Talnonex.Options
                                     {
                                         // SaveValues stores the valueMember column of the selected
                                         // row, so the row is found by that column.
+                                        strValue = Convert.ToString(m_rk.GetValue(optionKey.name));
                                         ((ComboBox)ctls[0]).SelectedIndex = -1;
                                         foreach (System.Data.DataRowView item in ((ComboBox)ctls[0]).Items)
-                                            if (Convert.ToString(item.Row[optionKey.valueMember]) == Convert.ToString(m_rk.GetValue(optionKey.name)))
+                                            if (Convert.ToString(item.Row[optionKey.valueMember]) == strValue)
                                                 ((ComboBox)ctls[0]).SelectedItem = item;
                                     }
                                     else
