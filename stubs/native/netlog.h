@@ -1,6 +1,6 @@
 /*
  * Stand-in support: the _NET_LogReport that native converters hand back to the library (layout of
- * DataTypes.2.cs on a 64-bit process), and the file copy the stand-in converters log in it.
+ * Structures.cs on a 64-bit process), and the file copy the stand-in converters log in it.
  */
 #ifndef NETLOG_H
 #define NETLOG_H
