@@ -68,7 +68,7 @@ namespace Talnonex.ConversionInterfaces
         #endregion
 
         public static void ExportImport(string StorageArea, string Style_Rule, string Destination, string Filename, string notchTable,
-            LogReport REPORT, int exportType, int arg2, int arg3, List<string> listOfExportedFiles)
+            LogReport REPORT, int exportType, int overwrite, int arg3, List<string> listOfExportedFiles)
         {
             // An unsupported operation type yields an empty path, and the method returns before
             // any registry write or tool run.
@@ -81,7 +81,6 @@ namespace Talnonex.ConversionInterfaces
             bool oldFileOverwritten = false;
             if (!Convert.ToBoolean(overwriteDataDCU))
             {
-                string _Filename = Filename;
                 switch ((ExportOperationTypes)exportType)
                 {
                     case ExportOperationTypes.ExportAAMAStyle:
@@ -89,7 +88,7 @@ namespace Talnonex.ConversionInterfaces
                     case ExportOperationTypes.ExportASTMStyle:
                         if (File.Exists(Destination + Path.DirectorySeparatorChar + Filename))
                         {
-                            CreateErrorReportResultTable(_Filename, Destination, REPORT, (ExportOperationTypes)exportType);
+                            CreateErrorReportResultTable(Filename, Destination, REPORT, (ExportOperationTypes)exportType);
                             return;
                         }
                         break;
@@ -97,11 +96,10 @@ namespace Talnonex.ConversionInterfaces
                         // For a rule import, the conflict check is against the storage area's
                         // default rule table name, compared without regard to case, and not
                         // against a file on disk.
-                        string _NameFromMarker = DataInterface.GetDefaultRuleTable(StorageArea, _Filename);
-                        int s = String.Compare(_NameFromMarker, _Filename, true);
-                        if (s == 0)
+                        string defaultRuleTable = DataInterface.GetDefaultRuleTable(StorageArea, Filename);
+                        if (String.Compare(defaultRuleTable, Filename, true) == 0)
                         {
-                            CreateErrorReportResultTable(_Filename, Destination, REPORT, (ExportOperationTypes)exportType);
+                            CreateErrorReportResultTable(Filename, Destination, REPORT, (ExportOperationTypes)exportType);
                             return;
                         }
                         break;
@@ -120,8 +118,8 @@ namespace Talnonex.ConversionInterfaces
             // only numeric arguments.
             UpdatePCWRegValues(StorageArea, Style_Rule, Destination, Filename, notchTable, registryPath);
 
-            // The argument format is exportType, arg2, arg3, then two fixed values of "1".
-            string arguments = Convert.ToString(exportType) + " " + Convert.ToString(arg2) + " " + Convert.ToString(arg3) + " 1 1";
+            // The argument format is exportType, overwrite, arg3, then two fixed values of "1".
+            string arguments = Convert.ToString(exportType) + " " + Convert.ToString(overwrite) + " " + Convert.ToString(arg3) + " 1 1";
             string output = OtherUtils.ProcessCommand(AMRegistryKit.GetFolderExe("aamacvt.exe"), AMRegistryKit.GetPathExe("aamacvt.exe"), arguments);
             // The report parameters are read back from the tool's output, not from this method's
             // arguments.
@@ -285,7 +283,7 @@ namespace Talnonex.ConversionInterfaces
             }
             else
             {
-                switch ((ExportOperationTypes)exportType)
+                switch (exportType)
                 {
                     case ExportOperationTypes.ExportAAMAStyle:
                         REPORT.Info(Properties.Resource.ExportAAMAIdent + " " + Properties.Resource.Export);
@@ -327,7 +325,7 @@ namespace Talnonex.ConversionInterfaces
             //  Leave
             //Leave
 
-            string newString = "\r\n";
+            string breaks = "\r\n";
             // Tabs become ": " before splitting, so a tool line such as "ERROR\tmsg" turns into
             // "ERROR: msg" and the prefix stripping in AddSplitItem can remove it.
             output = output.Replace("\t", ": ");
@@ -335,7 +333,7 @@ namespace Talnonex.ConversionInterfaces
             // Splitting on both '\r' and '\n' as separate characters leaves an empty entry between
             // each CR and LF. These empty entries are harmless, because AddSplitItem ignores blank
             // lines.
-            string[] output_lines = output.Split(newString.ToCharArray());
+            string[] output_lines = output.Split(breaks.ToCharArray());
 
             bool model_opened = false;
             bool piece_opened = false;
