@@ -71,7 +71,7 @@ namespace Talnonex.ConversionInterfaces
 
         private void init(string dllName, LibraryHandle lib, int convIndex)
         {
-            IntPtr fncExportTypeP = System.IntPtr.Zero;
+            IntPtr procAddress = System.IntPtr.Zero;
             hlib = lib;
             // Each wrapper holds its own reference on the handle that the wrappers of one DLL share.
             bool referenced = false;
@@ -86,18 +86,18 @@ namespace Talnonex.ConversionInterfaces
                 throw new InvalidOperationException(string.Format(Resource.InvalidDllLoading, dllName));
             }
             
-            fncExportTypeP = GetProcAddress(hlib, "ExportDataOfType");
+            procAddress = GetProcAddress(hlib, "ExportDataOfType");
             
-            if (fncExportTypeP != IntPtr.Zero)
+            if (procAddress != IntPtr.Zero)
             {
-                fncExportDataOfType = Marshal.GetDelegateForFunctionPointer(fncExportTypeP, typeof(ExportDataOfType)) as ExportDataOfType;
+                fncExportDataOfType = Marshal.GetDelegateForFunctionPointer(procAddress, typeof(ExportDataOfType)) as ExportDataOfType;
             }
 
-            fncExportTypeP = GetProcAddress(hlib, "ShowStandardDXFOptions");
+            procAddress = GetProcAddress(hlib, "ShowStandardDXFOptions");
 
-            if (fncExportTypeP != IntPtr.Zero)
+            if (procAddress != IntPtr.Zero)
             {
-                fncShowStandardDXFOptions = Marshal.GetDelegateForFunctionPointer(fncExportTypeP, typeof(ShowStandardDXFOptions)) as ShowStandardDXFOptions;
+                fncShowStandardDXFOptions = Marshal.GetDelegateForFunctionPointer(procAddress, typeof(ShowStandardDXFOptions)) as ShowStandardDXFOptions;
             }
 
             // The remaining entry points are treated as required and bound without checking for a
@@ -166,9 +166,7 @@ namespace Talnonex.ConversionInterfaces
             Marshal.FreeCoTaskMem(fileListP);
 
             // The returned log report memory belongs to the native DLL and is only read here.
-            DataTypes._NET_LogReport ret = (DataTypes._NET_LogReport)Marshal.PtrToStructure(logReportIP, typeof(DataTypes._NET_LogReport));
-
-			return ret;
+            return (DataTypes._NET_LogReport)Marshal.PtrToStructure(logReportIP, typeof(DataTypes._NET_LogReport));
         }
 
         /// <summary>

@@ -17,8 +17,7 @@ namespace Talnonex.ConversionInterfaces
             // here; the native memory is never released from this side.
             IntPtr report = ImportMarker("c:", markerName, importType, importPath, destinationSD, destinationSA);
             // If the native call returns IntPtr.Zero, PtrToStructure throws.
-            _NET_LogReport Result = (_NET_LogReport)Marshal.PtrToStructure(report, typeof(_NET_LogReport));
-            return Result;
+            return (_NET_LogReport)Marshal.PtrToStructure(report, typeof(_NET_LogReport));
         }
 
         /// <summary>

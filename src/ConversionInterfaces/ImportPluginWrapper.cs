@@ -272,9 +272,7 @@ namespace Talnonex.ConversionInterfaces
 
             // The native side returns a pointer to its own log structure, and it is copied into a
             // managed value here. A zero pointer would make this call fail.
-            _NET_LogReport log =
-                (_NET_LogReport) Marshal.PtrToStructure(s, typeof(_NET_LogReport));
-            return log;
+            return (_NET_LogReport) Marshal.PtrToStructure(s, typeof(_NET_LogReport));
         }
 
         //
@@ -291,9 +289,7 @@ namespace Talnonex.ConversionInterfaces
             // marshalling.
             IntPtr ptr = fncImportData(path, destination, converterIndex);
 
-            _NET_LogReport logReportPtr = (_NET_LogReport) Marshal.PtrToStructure(ptr, typeof(_NET_LogReport));
-
-            return logReportPtr;
+            return (_NET_LogReport) Marshal.PtrToStructure(ptr, typeof(_NET_LogReport));
         }
 
         /// <summary>
@@ -306,9 +302,7 @@ namespace Talnonex.ConversionInterfaces
                 throw new NotSupportedException(Resource.NotSupportedOperation);
             }
 
-            bool ret = fncIsDataType(path, converterIndex);
-
-            return ret;
+            return fncIsDataType(path, converterIndex);
         }
 
         #endregion Methods
@@ -383,13 +377,13 @@ namespace Talnonex.ConversionInterfaces
                         MessageBox.Show(string.Format(Resource.InvalidDllLoading, dllName));
                     else
                     {
-                        IntPtr pGetDataString = GetProcAddress(hlib, "GetNumDataTypes");
-                        GetNumDataTypes fncGetDataTypeString =
-                            Marshal.GetDelegateForFunctionPointer(pGetDataString, typeof(GetNumDataTypes)) as
+                        IntPtr pGetNumDataTypes = GetProcAddress(hlib, "GetNumDataTypes");
+                        GetNumDataTypes getNumDataTypes =
+                            Marshal.GetDelegateForFunctionPointer(pGetNumDataTypes, typeof(GetNumDataTypes)) as
                                 GetNumDataTypes;
                         // A count of 0 adds no entries, and the loaded handle is then not
                         // referenced by any wrapper.
-                        int numPlugins = fncGetDataTypeString();
+                        int numPlugins = getNumDataTypes();
                         for (int converterIndex = 0; converterIndex < numPlugins; converterIndex++)
                         {
                             imports.Add(new ImportPluginWrapper(info.Name, hlib, converterIndex));
