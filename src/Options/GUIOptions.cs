@@ -242,7 +242,7 @@ namespace Talnonex.Options
         /// Numbers go to and from the registry in en-US form, with user overrides disabled. Stored
         /// values therefore always use '.' as the decimal separator, whatever the user's locale.
         /// </summary>
-        IFormatProvider enCIintl = new CultureInfo("en-US", false);
+        IFormatProvider enUSFormat = new CultureInfo("en-US", false);
 
         #endregion
 
@@ -282,7 +282,6 @@ namespace Talnonex.Options
 
             InitializeComponent();
 
-            string strWrapperID = m_WrapperName;
             // Every instance assigns the same process-wide log path to the static file name.
             filename = LogFilePath;
 
@@ -290,13 +289,13 @@ namespace Talnonex.Options
             // configuration path is the only status treated as fatal.
             if (pt == PluginType.Preprocessing)
             {
-                RegInitResult registryInitializationRes = AMRegistryKit.InitRegistry(strWrapperID);
+                RegInitResult registryInitializationRes = AMRegistryKit.InitRegistry(m_WrapperName);
 
                 if (registryInitializationRes.RegistryInitializationStatus == InitRegistryStatus.WrongPathToRegistryConfig)
                     throw new AccuMarkException(String.Format(XMLUtils.RemoveAutoProtection(Resource.WrongPathToInitRegistryConfig), registryInitializationRes.RegistryInitializationMessage));
             }
 
-            Wrapper = GetWrapperConfig(strWrapperID);
+            Wrapper = GetWrapperConfig(m_WrapperName);
 
             // An unknown wrapper ID leaves the tab without configuration. Every later Read, Save
             // and Restore call then returns immediately.
@@ -437,7 +436,7 @@ namespace Talnonex.Options
                                             // stored as "2.5".
                                             string text = ctls[0].Text;
                                             if (key.valueType == "double")
-                                                text = Convert.ToString(Convert.ToDouble(ctls[0].Text), enCIintl);
+                                                text = Convert.ToString(Convert.ToDouble(ctls[0].Text), enUSFormat);
 
                                             rk.SetValue(key.name, text);
                                             if (rkP != null)
@@ -490,7 +489,7 @@ namespace Talnonex.Options
                                             if (iSelectedItem != -1)
                                             {
                                                 if (key.regType == "binary")
-                                                    rk.SetValue(key.name, OtherUtils.Int32ToByteArray(Convert.ToInt32(iSelectedItem)), RegistryValueKind.Binary);
+                                                    rk.SetValue(key.name, OtherUtils.Int32ToByteArray(iSelectedItem), RegistryValueKind.Binary);
                                                 else
                                                     rk.SetValue(key.name, Convert.ToInt16(iSelectedItem), RegistryValueKind.DWord);
                                             }
@@ -546,7 +545,7 @@ namespace Talnonex.Options
                                         else if (key.controlType == DataBoundComboIndex)
                                         {
                                             // With no selection, -1 is stored.
-                                            rk.SetValue(key.name, Convert.ToInt32(((ComboBox)ctls[0]).SelectedIndex));
+                                            rk.SetValue(key.name, ((ComboBox)ctls[0]).SelectedIndex);
                                         }
                                         else if (key.controlType == listComboWithValues)
                                         {
@@ -699,7 +698,7 @@ namespace Talnonex.Options
                                                                     // non-numeric cells go through the mapping table
                                                                     // instead, from displayed to stored.
                                                                     if (!string.IsNullOrEmpty(ds.Tables[0].Rows[iCounter][jCounter].ToString()))
-                                                                        strValue = Convert.ToString(Convert.ToDouble(ds.Tables[0].Rows[iCounter][jCounter].ToString()), enCIintl);
+                                                                        strValue = Convert.ToString(Convert.ToDouble(ds.Tables[0].Rows[iCounter][jCounter].ToString()), enUSFormat);
                                                                     else
                                                                         strValue = TransformMappingItem(key.MappingTable, Convert.ToString(ds.Tables[0].Rows[iCounter][jCounter]), false);
                                                                 }
@@ -754,12 +753,10 @@ namespace Talnonex.Options
                                                                 str += " ";
                                                             else
                                                             {
-                                                                string strVal = strTemp;
-
                                                                 // The read side restores one character per row, so a
                                                                 // mapped stored value must be a single character to
                                                                 // round-trip.
-                                                                str += TransformMappingItem(column.MappingTable, strVal, false);
+                                                                str += TransformMappingItem(column.MappingTable, strTemp, false);
                                                             }
                                                         }
 
@@ -935,8 +932,7 @@ namespace Talnonex.Options
                         // shows the flag rather than the raw bytes.
                         if ((ctls[0].GetType().ToString() == "System.Windows.Forms.CheckBox") && (m_rk.GetValue(key.name) != null) && (m_rk.GetValueKind(key.name) == RegistryValueKind.Binary)) //special handling for checkboxes saved as binary data
                         {
-                            object objval = m_rk.GetValue(key.name);
-                            byte[] arrVal = (byte[])objval;
+                            byte[] arrVal = (byte[])m_rk.GetValue(key.name);
                             childNode2.SetAttribute("Value", Convert.ToString(arrVal[0]));
                         }
                         else
@@ -1005,7 +1001,7 @@ namespace Talnonex.Options
                                 // form. For example, "0.5" with "{0:F3}" shows "0.500", using the
                                 // current culture's separator.
                                 if (optionKey.formatString != null)
-                                    ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(optionKey.value, enCIintl));
+                                    ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(optionKey.value, enUSFormat));
                                 else
                                 {
                                     if (optionKey.valueType == "double")
@@ -1013,9 +1009,9 @@ namespace Talnonex.Options
                                         // Double defaults are parsed in en-US form and shown in
                                         // the current culture. A missing default shows 0.
                                         if (!OtherUtils.IsNull(optionKey.value))
-                                            ctls[0].Text = Convert.ToDouble(optionKey.value, enCIintl).ToString();
+                                            ctls[0].Text = Convert.ToDouble(optionKey.value, enUSFormat).ToString();
                                         else
-                                            ctls[0].Text = Convert.ToDouble("0.0", enCIintl).ToString();
+                                            ctls[0].Text = Convert.ToDouble("0.0", enUSFormat).ToString();
                                     }
                                     else
                                     {
@@ -1032,14 +1028,14 @@ namespace Talnonex.Options
                                 if (optionKey.controlType == GroupRadio)
                                 {
                                     if (!OtherUtils.IsNull(optionKey.value))
-                                        ((RadioButton)ctls[0].Controls[(int)Convert.ToInt16(optionKey.value)]).Checked = true;
+                                        ((RadioButton)ctls[0].Controls[Convert.ToInt16(optionKey.value)]).Checked = true;
                                     else
                                         ((RadioButton)ctls[0].Controls[0]).Checked = true;
                                 }
                                 else if (optionKey.controlType == GroupCheck)
                                 {
                                     if (!OtherUtils.IsNull(optionKey.value))
-                                        ((CheckBox)ctls[0].Controls[(int)Convert.ToInt16(optionKey.value)]).Checked = true;
+                                        ((CheckBox)ctls[0].Controls[Convert.ToInt16(optionKey.value)]).Checked = true;
                                     else
                                         ((CheckBox)ctls[0].Controls[0]).Checked = true;
                                 }
@@ -1115,7 +1111,7 @@ namespace Talnonex.Options
                                                                 // Numeric cells are reformatted in the current
                                                                 // culture before mapping, so a mapping keyed on the
                                                                 // en-US text will not match them.
-                                                                strName = Convert.ToDouble(arrDataMember[jCounter], enCIintl).ToString();
+                                                                strName = Convert.ToDouble(arrDataMember[jCounter], enUSFormat).ToString();
                                                                 row[jCounter] = TransformMappingItem(optionKey.MappingTable, strName, true);
                                                             }
                                                             else
@@ -1168,7 +1164,7 @@ namespace Talnonex.Options
                                                     // forced.
                                                     value = Convert.ToDouble(value);
                                                     if (item.formatString != null)
-                                                        ds.Tables[0].Rows[item.row][item.column] = string.Format(item.formatString, Convert.ToDouble(value));
+                                                        ds.Tables[0].Rows[item.row][item.column] = string.Format(item.formatString, value);
                                                     else
                                                         ds.Tables[0].Rows[item.row][item.column] = value;
                                                     break;
@@ -1262,7 +1258,7 @@ namespace Talnonex.Options
                                 else if (optionKey.regPath != null)
                                 {
                                     if (optionKey.valueType == "double")
-                                        ((ComboBox)ctls[0]).SelectedItem = string.Format(string.IsNullOrEmpty(optionKey.formatString) ? "{0:F}" : optionKey.formatString, Convert.ToDouble(optionKey.value, enCIintl));
+                                        ((ComboBox)ctls[0]).SelectedItem = string.Format(string.IsNullOrEmpty(optionKey.formatString) ? "{0:F}" : optionKey.formatString, Convert.ToDouble(optionKey.value, enUSFormat));
                                     else
                                         ((ComboBox)ctls[0]).SelectedItem = optionKey.value;
                                 }
@@ -1366,11 +1362,11 @@ namespace Talnonex.Options
                                 if (rk == null || OtherUtils.IsNull(rk.GetValue(optionKey.name)))
                                 {
                                     if (optionKey.formatString != null)
-                                        ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(optionKey.value, enCIintl));
+                                        ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(optionKey.value, enUSFormat));
                                     else
                                     {
                                         if (optionKey.valueType == "double")
-                                            ctls[0].Text = Convert.ToDouble(optionKey.value, enCIintl).ToString();
+                                            ctls[0].Text = Convert.ToDouble(optionKey.value, enUSFormat).ToString();
                                         else
                                             ctls[0].Text = optionKey.value ?? string.Empty;
                                     }
@@ -1384,11 +1380,11 @@ namespace Talnonex.Options
                                         // shown as whole numbers.
                                         iVal = OtherUtils.ByteArrayToInt32(arr);
                                         if (optionKey.formatString != null)
-                                            ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(iVal, enCIintl));
+                                            ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(iVal, enUSFormat));
                                         else
                                         {
                                             if (optionKey.valueType == "double")
-                                                ctls[0].Text = Convert.ToDouble(iVal, enCIintl).ToString();
+                                                ctls[0].Text = Convert.ToDouble(iVal, enUSFormat).ToString();
                                             else
                                                 ctls[0].Text = Convert.ToString(iVal);
                                         }
@@ -1396,12 +1392,12 @@ namespace Talnonex.Options
                                     else
                                     {
                                         if (optionKey.formatString != null)
-                                            ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(rk.GetValue(optionKey.name), enCIintl));
+                                            ctls[0].Text = string.Format(optionKey.formatString, Convert.ToDouble(rk.GetValue(optionKey.name), enUSFormat));
                                         else
                                         {
 
                                             if (optionKey.valueType == "double")
-                                                ctls[0].Text = Convert.ToDouble(rk.GetValue(optionKey.name), enCIintl).ToString();
+                                                ctls[0].Text = Convert.ToDouble(rk.GetValue(optionKey.name), enUSFormat).ToString();
                                             else
                                                 ctls[0].Text = Convert.ToString(rk.GetValue(optionKey.name));
                                         }
@@ -1416,7 +1412,7 @@ namespace Talnonex.Options
                                     // The stored number is the child index of the radio button to
                                     // check. The default index is used when the value is absent.
                                     if (OtherUtils.IsNull(m_rk.GetValue(optionKey.name)))
-                                        ((RadioButton)ctls[0].Controls[(int)Convert.ToInt16(optionKey.value)]).Checked = true;
+                                        ((RadioButton)ctls[0].Controls[Convert.ToInt16(optionKey.value)]).Checked = true;
                                     else
                                     {
                                         if (optionKey.regType == "binary")
@@ -1425,15 +1421,15 @@ namespace Talnonex.Options
                                             ((RadioButton)ctls[0].Controls[OtherUtils.ByteArrayToInt32(arr)]).Checked = true;
                                         }
                                         else
-                                            ((RadioButton)ctls[0].Controls[(int)Convert.ToInt16(m_rk.GetValue(optionKey.name))]).Checked = true;
+                                            ((RadioButton)ctls[0].Controls[Convert.ToInt16(m_rk.GetValue(optionKey.name))]).Checked = true;
                                     }
                                 }
                                 else if (optionKey.controlType == GroupCheck)
                                 {
                                     if (OtherUtils.IsNull(m_rk.GetValue(optionKey.name)))
-                                        ((CheckBox)ctls[0].Controls[(int)Convert.ToInt16(optionKey.value)]).Checked = true;
+                                        ((CheckBox)ctls[0].Controls[Convert.ToInt16(optionKey.value)]).Checked = true;
                                     else
-                                        ((CheckBox)ctls[0].Controls[(int)Convert.ToInt16(m_rk.GetValue(optionKey.name))]).Checked = true;
+                                        ((CheckBox)ctls[0].Controls[Convert.ToInt16(m_rk.GetValue(optionKey.name))]).Checked = true;
                                 }
                                 else if (optionKey.controlType == GroupCombo)
                                 {
@@ -1536,8 +1532,7 @@ namespace Talnonex.Options
                                 {
                                     if (rk.GetValueKind(optionKey.name) == RegistryValueKind.Binary)
                                     {
-                                        value = rk.GetValue(optionKey.name);
-                                        arr = (byte[])value;
+                                        arr = (byte[])rk.GetValue(optionKey.name);
                                         ((CheckBox)ctls[0]).Checked = Convert.ToBoolean(arr[0]);
                                     }
                                     else
@@ -1577,7 +1572,7 @@ namespace Talnonex.Options
                                                         {
                                                             if (!string.IsNullOrEmpty(arrDataMember[jCounter]))
                                                             {
-                                                                strName = Convert.ToDouble(arrDataMember[jCounter], enCIintl).ToString();
+                                                                strName = Convert.ToDouble(arrDataMember[jCounter], enUSFormat).ToString();
                                                                 row[jCounter] = TransformMappingItem(optionKey.MappingTable, strName, true);
                                                             }
                                                             else
@@ -1634,7 +1629,7 @@ namespace Talnonex.Options
                                                                 value = Convert.ToDouble(value);
 
                                                             if (item.formatString != null)
-                                                                ds.Tables[0].Rows[item.row][item.column] = string.Format(item.formatString, Convert.ToDouble(value));
+                                                                ds.Tables[0].Rows[item.row][item.column] = string.Format(item.formatString, value);
                                                             else
                                                                 ds.Tables[0].Rows[item.row][item.column] = value;
                                                             break;
@@ -1838,7 +1833,7 @@ namespace Talnonex.Options
                                             if (optionKey.caseSensitive)
                                                 ((ComboBox)ctls[0]).SelectedItem = Convert.ToString(m_rk.GetValue(optionKey.name)).ToUpper();
                                             else
-                                                ((ComboBox)ctls[0]).SelectedItem = Convert.ToString(TransformMappingItem(optionKey.MappingTable, Convert.ToString(m_rk.GetValue(optionKey.name)), true));
+                                                ((ComboBox)ctls[0]).SelectedItem = TransformMappingItem(optionKey.MappingTable, Convert.ToString(m_rk.GetValue(optionKey.name)), true);
                                         }
                                     }
                                 }
