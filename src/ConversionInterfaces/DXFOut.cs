@@ -127,7 +127,7 @@ namespace Talnonex.ConversionInterfaces
 
             // The annotation table is always passed, even when empty, unlike the marker command
             // where it is optional.
-            command = " -a\"" + annotationTable + "\" -d\"#DOS FILE\" -uP-USER-ENVIRON";
+            command = " -a\"" + annotationTable + "\" -d\"" + DestinationDefault + "\" -u" + UserEnvironmentDefault;
             if (!string.IsNullOrEmpty(annotationStorage))
             {
                 StorageArea ea = StorageAreas.SplitStorageArea(annotationStorage);
@@ -176,7 +176,7 @@ namespace Talnonex.ConversionInterfaces
 
             StorageArea st = StorageAreas.SplitStorageArea(storageArea);
 
-            command = " -d\"#DOS FILE\" -q1 -vNO -uP-USER-ENVIRON";                    
+            command = " -d\"" + DestinationDefault + "\" -q1 -vNO -u" + UserEnvironmentDefault;                    
                    
             if (!string.IsNullOrEmpty(charSize))
             {

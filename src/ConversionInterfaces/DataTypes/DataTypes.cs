@@ -123,21 +123,21 @@ namespace Talnonex.ConversionInterfaces.DataTypes
             m_MarkerTypes[0].filterText = Properties.Resource.AssystMarker;
             m_MarkerTypes[0].importDllID = markerInstance;
             m_MarkerTypes[0].importType = MarkerAssyst;
-            m_MarkerTypes[0].filter = Properties.Resource.AssystMarker + "|*.*";
+            m_MarkerTypes[0].filter = Properties.Resource.AssystMarker + "|" + AllExtension;
             m_MarkerTypes[0].extension = AllExtension;
             m_MarkerTypes[0].sort = Convert.ToInt16(ImportSortPriority.AssystMarker);
 
             m_MarkerTypes[1].filterText = Properties.Resource.InvestronicaMarker;
             m_MarkerTypes[1].importDllID = markerInstance;
             m_MarkerTypes[1].importType = MarkerInvestronica;
-            m_MarkerTypes[1].filter = Properties.Resource.InvestronicaMarker + "|*.*";
+            m_MarkerTypes[1].filter = Properties.Resource.InvestronicaMarker + "|" + AllExtension;
             m_MarkerTypes[1].extension = AllExtension;
             m_MarkerTypes[1].sort = Convert.ToInt16(ImportSortPriority.InvestronicaMarker);
 
             m_MarkerTypes[2].filterText = Properties.Resource.LectraMarker;
             m_MarkerTypes[2].importDllID = markerInstance;
             m_MarkerTypes[2].importType = MarkerLectra;
-            m_MarkerTypes[2].filter = Properties.Resource.LectraMarker + "|*.plx";
+            m_MarkerTypes[2].filter = Properties.Resource.LectraMarker + "|" + LectraMarkerExtension;
             m_MarkerTypes[2].extension = LectraMarkerExtension;
             m_MarkerTypes[2].sort = Convert.ToInt16(ImportSortPriority.LectraMarker);
 
