@@ -84,7 +84,7 @@ namespace Talnonex.ConversionInterfaces
 
         private PluginType m_PluginTypeDll;
 
-        #endregion DLL Functions
+        #endregion Private Members
 
         #region Methods
 
@@ -267,12 +267,12 @@ namespace Talnonex.ConversionInterfaces
 
             Marshal.StructureToPtr(fileList, p, false);
 
-            IntPtr s = fncImportDataOfType(p, converterIndex, dcuCallback);
+            IntPtr logReportIP = fncImportDataOfType(p, converterIndex, dcuCallback);
             Marshal.FreeCoTaskMem(p);
 
             // The native side returns a pointer to its own log structure, and it is copied into a
             // managed value here. A zero pointer would make this call fail.
-            return (_NET_LogReport) Marshal.PtrToStructure(s, typeof(_NET_LogReport));
+            return (_NET_LogReport) Marshal.PtrToStructure(logReportIP, typeof(_NET_LogReport));
         }
 
         //
@@ -426,11 +426,11 @@ namespace Talnonex.ConversionInterfaces
                         if (att != null && att.Length == 1 && typeof(ImportPluginBase).IsAssignableFrom(type))
                         {
                             System.Reflection.ConstructorInfo ctor = type.GetConstructor(Type.EmptyTypes);
-                            ImportPluginBase uc = ctor.Invoke(null) as ImportPluginBase;
+                            ImportPluginBase wrapper = ctor.Invoke(null) as ImportPluginBase;
 
                             // Hashtable.Add throws on duplicate keys, but each instance is new, so
                             // two wrappers for the same DLL both get in.
-                            wrapperDict.Add(uc, uc.UnderlyingDll.ToLower());
+                            wrapperDict.Add(wrapper, wrapper.UnderlyingDll.ToLower());
                         }
                     }
                 }

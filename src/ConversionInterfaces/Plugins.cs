@@ -9,7 +9,7 @@ namespace Talnonex.ConversionInterfaces
         public IsExportPluginAttribute()
         {
         }
-    } ;
+    }
 
     /// <summary>
     /// Owns an HMODULE and calls FreeLibrary exactly once when it is closed or finalized.
